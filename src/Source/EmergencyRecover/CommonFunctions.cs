@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using GTA;
 using GTA.Native;
@@ -15,7 +16,7 @@ namespace EmergencyRecover
         {
             get
             {
-                return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\GTA IV\ModSettings";
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "GTA IV", "ModSettings");
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace EmergencyRecover
@@ -9,7 +10,7 @@ namespace EmergencyRecover
 
         internal ConfigurationHandling()
 		{
-            _fullPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\GTA IV\ModSettings\EmergencyRecoverConfig.xml";
+            _fullPath = Path.Combine(CommonFunctions.FileRepositoryPath, "EmergencyRecoverConfig.xml");
 		}
 
 		internal ConfigurationContainer ReadConfig()

@@ -95,6 +95,7 @@ namespace EmergencyRecover
 		{
 			var filePermission = new FileIOPermission(FileIOPermissionAccess.Read, _fullFilename);
 			filePermission.Assert();
+			fileIsValid = true;
 
 			var readerSetting = new XmlReaderSettings();
 			readerSetting.Schemas.Add(null, Path.Combine(Path.GetDirectoryName(_fullFilename), validationSchemaFilename));
