@@ -34,50 +34,40 @@ namespace EmergencyRecover
 
 		public void Recover()
 		{
-            var lockWasTaken = false;
-            var syncPoint    = SyncLock;
-            try
-            {
-                System.Threading.Monitor.Enter(syncPoint, ref lockWasTaken);
-			var playerPosition = Player.Character.Position;
-			var peds           = CommonFunctions.GetPedsSafe(playerPosition, 5.0F);
-
-			if (peds != null)
+			lock (SyncLock)
 			{
-				foreach (var p in peds)
+				var playerPosition = Player.Character.Position;
+				var peds           = CommonFunctions.GetPedsSafe(playerPosition, 5.0F);
+
+				if (peds != null)
 				{
-					if (ReferenceEquals(Player.Character, p))
+					foreach (var p in peds)
 					{
-						continue;
+						if (ReferenceEquals(Player.Character, p))
+						{
+							continue;
+						}
+
+						p.FreezePosition = false;
+						ClearTasksIfRequested(p);
+						DeletePedIfRequested(p);
 					}
-
-					p.FreezePosition = false;
-					ClearTasksIfRequested(p);
-					DeletePedIfRequested(p);
 				}
-			}
 
-			var vehicles = CommonFunctions.GetVehiclesSafe(playerPosition, 5.0F);
+				var vehicles = CommonFunctions.GetVehiclesSafe(playerPosition, 5.0F);
 
-			if (vehicles != null)
-			{
-				foreach (var v in vehicles)
+				if (vehicles != null)
 				{
-					v.FreezePosition = false;
-					UnlockVehicleIfRequested(v);
-					DeleteVehicleIfRequested(v);
+					foreach (var v in vehicles)
+					{
+						v.FreezePosition = false;
+						UnlockVehicleIfRequested(v);
+						DeleteVehicleIfRequested(v);
+					}
 				}
-			}
 
-			CommonFunctions.DisplayText("Emergency recovery done.", 4000);
-            }
-            finally
-            {
-                if (lockWasTaken)
-                {
-                    System.Threading.Monitor.Exit(syncPoint);
-                }
-            }
+				CommonFunctions.DisplayText("Emergency recovery done.", 4000);
+			}
 		}
 
 		private bool AffectPlayerVehicleIfRequested(Vehicle vehicle)
