@@ -120,7 +120,7 @@ namespace EmergencyRecover
 			return ped != null && Game.Exists(ped);
 		}
 
-		internal static bool PlayerIsStittingOnDriversSeat(Ped player, Vehicle currentVehicle)
+		internal static bool PlayerIsSittingOnDriversSeat(Ped player, Vehicle currentVehicle)
 		{
 			if (!VehicleExists(currentVehicle))
 			{

@@ -10,10 +10,10 @@ namespace EmergencyRecover
 		public Core()
 		{
 			_keyHandling = new KeyHandling(this);
-			KeyDown += OneyKeyDown;
+			KeyDown += OnKeyDown;
 		}
 
-		private void OneyKeyDown(object sender, KeyEventArgs e)
+		private void OnKeyDown(object sender, KeyEventArgs e)
 		{
 			Configuration = new ConfigurationHandling().ReadConfig();
 
