@@ -53,16 +53,16 @@ namespace EmergencyRecover
 
 		public T Load<T>()
 		{
-			var reader = new FileIOPermission(FileIOPermissionAccess.Read, _fullFilename);
-			reader.Assert();
+			var filePermission = new FileIOPermission(FileIOPermissionAccess.Read, _fullFilename);
+			filePermission.Assert();
 			var fs = new FileStream(_fullFilename, FileMode.Open, FileAccess.Read);
-			var reader2 = XmlDictionaryReader.CreateTextReader(fs, new XmlDictionaryReaderQuotas());
+			var reader = XmlDictionaryReader.CreateTextReader(fs, new XmlDictionaryReaderQuotas());
 			var deserializer = new DataContractSerializer(typeof (T));
 			object obj = null;
 
 			try
 			{
-				obj = deserializer.ReadObject(reader2);
+				obj = deserializer.ReadObject(reader);
 			}
 			catch (SerializationException ex)
 			{
