@@ -16,8 +16,7 @@ namespace EmergencyRecover
 		internal ConfigurationContainer ReadConfig()
 		{
 			var xmlReader = new XmlIo(_fullPath);
-			var animationsConfig = xmlReader.Load<ConfigurationContainer>();
-			return animationsConfig;
+			return xmlReader.Load<ConfigurationContainer>();
 		}
 
         [Obsolete("For tests only!")]
